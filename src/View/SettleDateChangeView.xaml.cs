@@ -1,0 +1,20 @@
+using TORREBEX.WPF.Controls;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
+{
+    /// <summary>
+    /// SettleDateChangeView.xaml 的交互逻辑
+    /// </summary>
+    public partial class SettleDateChangeView : HsWindow
+    {
+        public SettleDateChangeView()
+        {
+            InitializeComponent();
+            // Owned by the main window, so it stays above it and closes with it. Needs
+            // Application.Current to be set.
+            this.Owner = Application.Current.MainWindow;
+        }
+    }
+}

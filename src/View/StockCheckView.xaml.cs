@@ -1,0 +1,43 @@
+using PELVORIO.Framework;
+using PELVORIO.Plugins.SettleDomain;
+using PELVORIO.Plugins.SettleDomain.BusinControls;
+using PELVORIO.Plugins.SettleDomain.Domain.Request;
+using PELVORIO.Plugins.SettleDomain.Helper;
+using PELVORIO.Plugins.SettleDomain.Interface;
+using PELVORIO.Plugins.SettleDomain.Model;
+using PELVORIO.Plugins.SettleDomain.Model.HsHardWare;
+using PELVORIO.Plugins.SettleDomain.Sdk.BusinView;
+using PELVORIO.Plugins.SettleDomain.Sdk.Model;
+using PELVORIO.Plugins.SettleDomain.Sdk.Request;
+using PELVORIO.Plugins.SettleDomain.Sdk.ViewModel;
+using PELVORIO.Plugins.SettleDomain.ViewModel;
+using PELVORIO.UI.Wpf.Communication.Command;
+using PELVORIO.UI.Wpf.Communication.View;
+using PELVORIO.UI.Wpf.Communication.View.BusinView;
+using PELVORIO.UI.Wpf.Communication.ViewModel;
+using PELVORIO.Wpf.Core;
+using PELVORIO.Wpf.Core.Information;
+using PELVORIO.Wpf.Core.Threading;
+using PELVORIO.Wpf.WorkflowEngin.Wpf.ViewModel;
+using Microsoft.Windows.Controls;
+using Microsoft.Windows.Controls.Primitives;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using System.Windows.Threading;
+
+namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
+{
+    /// <summary>
+    /// StockCheckView.xaml 的交互逻辑
+    /// </summary>
+    public partial class StockCheckView
+    {
+        public StockCheckView()
+        {
+            // Only loads the XAML. Named elements declared there cannot be used before this call
+            // returns, so any setup added to this constructor must follow it.
+            InitializeComponent();
+        }
+    }
+}
