@@ -3,7 +3,6 @@ using PELVORIO.Plugins.SettleDomain;
 using PELVORIO.Plugins.SettleDomain.Interface;
 using PELVORIO.Plugins.SettleDomain.Model;
 using PELVORIO.Plugins.SettleDomain.Sdk.Model;
-using PELVORIO.Plugins.SettleDomain.Tools;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk.Const;

@@ -1,7 +1,6 @@
 using PELVORIO.Plugins.SettleDomain;
 using PELVORIO.Plugins.SettleDomain.Interface;
 using PELVORIO.Plugins.SettleDomain.Model;
-using PELVORIO.Plugins.SettleDomain.Tools;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk;
 using System.Collections.ObjectModel;

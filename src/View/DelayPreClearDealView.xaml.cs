@@ -1,6 +1,4 @@
 using TORREBEX.WPF.Controls;
-using Microsoft.Windows.Controls;
-using Microsoft.Windows.Controls.Primitives;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,26 +2,16 @@ using PELVORIO.Framework;
 using PELVORIO.Plugins.SettleDomain;
 using PELVORIO.Plugins.SettleDomain.Interface;
 using PELVORIO.Plugins.SettleDomain.Model;
-using PELVORIO.Plugins.SettleDomain.ViewModel;
-using PELVORIO.Plugins.SettleDomain.Sdk.ViewModel;
-using PELVORIO.UI.Wpf.Communication.Command;
-using PELVORIO.Wpf.Core.Information;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using PELVORIO.Plugins.SettleDomain.Sdk.Request;
 using PELVORIO.Plugins.SettleDomain.Sdk.Model;
-using PELVORIO.Plugins.SettleDomain.Helper;
-using PELVORIO.UI.Wpf.Communication.ViewModel;
-using PELVORIO.Wpf.WorkflowEngin.Wpf.ViewModel;
-using PELVORIO.UI.Wpf.Communication.View.BusinView;
-using Microsoft.Windows.Controls;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel;
 using PELVORIO.Plugins.SettleDomain.BusinControls;
 using PELVORIO.Wpf.Core.Threading;
 using PELVORIO.Wpf.Core;
-using PELVORIO.Plugins.SettleDomain.Domain.Request;
 
 namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
 {

@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Controls;
-using PELVORIO.UI.Wpf.Communication.Command;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,19 +1,13 @@
 using PELVORIO.Framework;
 using PELVORIO.Plugins.SettleDomain;
 using PELVORIO.Plugins.SettleDomain.BusinControls;
-using PELVORIO.Plugins.SettleDomain.Helper;
 using PELVORIO.Plugins.SettleDomain.Interface;
 using PELVORIO.Plugins.SettleDomain.Model;
 using PELVORIO.Plugins.SettleDomain.Sdk.Request;
-using PELVORIO.UI.Wpf.Communication.View.BusinView;
 using PELVORIO.Wpf.Core;
-using PELVORIO.Wpf.Core.Information;
 using PELVORIO.Wpf.Core.Threading;
-using PELVORIO.Wpf.WorkflowEngin.Wpf.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls.Primitives;
-using PELVORIO.UI.Wpf.Communication.Command;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel;
 
 namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View

@@ -1,5 +1,4 @@
 using PELVORIO.Framework;
-using PELVORIO.UI.Wpf.Communication.View;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,7 +2,6 @@ using TORREBEX.WPF.Controls;
 using TORREBEX.WPF.Core;
 using PELVORIO.Plugins.SettleDomain;
 using PELVORIO.Plugins.SettleDomain.Model;
-using PELVORIO.Plugins.UfpSettleFlowDetail.HT.CommandManagement;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk.Request;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk.Model;
