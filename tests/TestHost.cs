@@ -1,0 +1,69 @@
+using PELVORIO.Framework;
+using PELVORIO.Plugins.SettleDomain.Interface;
+using PELVORIO.Plugins.SettleDomain.Model;
+using PELVORIO.Plugins.UfpSettleFlowDetail.HT;
+using PELVORIO.Wpf.Core.Sdk;
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using TORREBEX.Communication;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Does the host's part for the tests: the back end over the sample data, the batch, the notices.
+/// </summary>
+static class TestHost
+{
+    static TestHost()
+    {
+        PelvorioContext.ApiHandler = new ApiHandler(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backend.xml"));
+    }
+
+    public static Batch Batch()
+    {
+        return new Batch();
+    }
+
+    public static IFlow Flow(string stepId)
+    {
+        return new MainFlowEntry().GetFlowModel(Batch(), new StepInfo { BusinFlowId = stepId, FlowName = stepId });
+    }
+
+    /// <summary>
+    /// The notices shown from now on.
+    /// </summary>
+    public static StringWriter Notices()
+    {
+        var notices = new StringWriter();
+        Console.SetOut(notices);
+        return notices;
+    }
+
+    public static async Task Until(Func<bool> done)
+    {
+        for (int i = 0; i < 500 && !done(); i++)
+        {
+            await Task.Delay(20);
+        }
+        Assert.True(done());
+    }
+
+    /// <summary>
+    /// Index numbers packed as a page asks for them.
+    /// </summary>
+    public static byte[] Pack(params int[] indexes)
+    {
+        using (var packer = new T2Packer())
+        {
+            packer.BeginPack();
+            foreach (var index in indexes)
+            {
+                packer.AddField("indexno", (sbyte)'I', index);
+            }
+            packer.EndPack();
+            return packer.PackerBuffer;
+        }
+    }
+}
