@@ -48,8 +48,8 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
 
         /// <summary>
         /// Runs when the page opens. It stops with a message if the open-ended fund clearing
-        /// deployment is missing or the query fails, otherwise it loads fund managers into a new
-        /// date-change model.
+        /// deployment is missing or the query fails, otherwise it loads fund managers into new
+        /// date-change and pre-unfreeze models.
         /// </summary>
         public ICommand OpenedCommand
         {
@@ -104,10 +104,15 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
                             ProdtaNoList = list,
                             ProdtaNo = list.First()
                         };
+                        this.FundPreUnfreezeModel = new FundPreUnFrozenViewModel(menuId, version)
+                        {
+                            ProdtaNoList = list,
+                            ProdtaNo = list.First()
+                        };
                     }
 
                     // IsActive is cleared on every path, including a query error or a result of an
-                    // unexpected type. In those cases the previous date-change model is kept.
+                    // unexpected type. In those cases the previous models are kept.
                     this.IsActive = false;
                     return;
                 });
