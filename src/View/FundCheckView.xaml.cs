@@ -12,6 +12,7 @@ using PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel;
 using PELVORIO.Plugins.SettleDomain.BusinControls;
 using PELVORIO.Wpf.Core.Threading;
 using PELVORIO.Wpf.Core;
+using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model;
 
 namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
 {
@@ -25,6 +26,22 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
             // Only loads the XAML. Named elements declared there cannot be used before this call
             // returns, so any extra setup must come after it.
             InitializeComponent();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is FundCheckOperationModel model)
+            {
+                MultiSelect.Show(CreditTypeBox, model.CreditTypes);
+            }
+        }
+
+        private void CreditTypeBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is FundCheckOperationModel model)
+            {
+                model.CreditTypes = MultiSelect.Selected<KeyValue<char, string>>(CreditTypeBox);
+            }
         }
     }
 }

@@ -1,6 +1,8 @@
 using TORREBEX.WPF.Controls;
 using System.Windows;
 using System.Windows.Controls;
+using PELVORIO.Plugins.SettleDomain.Model;
+using PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel;
 
 namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
 {
@@ -13,6 +15,39 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
         {
             // Loads the XAML content, so named elements are usable only after this call.
             InitializeComponent();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is FundPreUnFrozenViewModel model)
+            {
+                MultiSelect.Show(BusinessFlagBox, model.BusinessFlag);
+            }
+        }
+
+        private void BusinessFlagBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is FundPreUnFrozenViewModel model)
+            {
+                model.BusinessFlag = MultiSelect.Selected<KeyValue<int, string>>(BusinessFlagBox);
+            }
+        }
+
+        /// <summary>
+        /// A query only counts the records: once the count is in, the pager goes to page 1, which loads its rows.
+        /// </summary>
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.NewValue is FundPreUnFrozenViewModel model)
+            {
+                model.PropertyChanged += (o, args) =>
+                {
+                    if (args.PropertyName == nameof(model.RecordCount) && model.RecordCount > 0)
+                    {
+                        model.CurrentPage = 1;
+                    }
+                };
+            }
         }
     }
 }

@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
+using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model;
 
 namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
 {
@@ -24,6 +25,31 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
             // Only loads the XAML. Named elements declared there cannot be used before this call
             // returns, so any setup added to this constructor must follow it.
             InitializeComponent();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is StockCheckOperationModel model)
+            {
+                MultiSelect.Show(CreditTypeBox, model.CreditTypes);
+                MultiSelect.Show(CheckStatusBox, model.CheckStatus);
+            }
+        }
+
+        private void CreditTypeBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is StockCheckOperationModel model)
+            {
+                model.CreditTypes = MultiSelect.Selected<KeyValue<char, string>>(CreditTypeBox);
+            }
+        }
+
+        private void CheckStatusBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is StockCheckOperationModel model)
+            {
+                model.CheckStatus = MultiSelect.Selected<KeyValue<char, string>>(CheckStatusBox);
+            }
         }
     }
 }
