@@ -18,7 +18,7 @@ public class CheckOperationTests
     [Fact]
     public void ShareCheckGivesIndexesByFilterAndNamedRowsForAPage()
     {
-        var stock = new StockCheckOperationModel("V1", menuId) { CreditTypeList = FlowDetailContext.CreditTypeList, ProdtaNoList = Registrars() };
+        var stock = Stock();
         var page = stock.PageManager;
         Assert.Equal(4, page.QueryMaxIndex(page, 1).Result);
         Assert.Equal(2, page.QueryMaxIndex(page, 2).Result);
@@ -48,7 +48,7 @@ public class CheckOperationTests
         }, r => adjusted = r);
         Assert.False(adjusted.IsError);
 
-        var stock = new StockCheckOperationModel("V1", menuId) { CreditTypeList = FlowDetailContext.CreditTypeList, ProdtaNoList = Registrars() };
+        var stock = Stock();
         Assert.Equal(new bool?[] { true, null }, stock.PageManager.QueryData(null, 2, TestHost.Pack(1, 2)).Result.Select(r => r.IsAdjust));
     }
 
@@ -69,6 +69,11 @@ public class CheckOperationTests
         var rows = page.QueryData(page, 1, TestHost.Pack(1, 2)).Result;
         Assert.Equal(new[] { "P0501 理财销售赎回(44124) 2026-12-10 2026-12-11 两边一致", "P1801 理财销售强赎(44142) 2026-12-10 2026-12-12 TA单边" },
             rows.Select(r => $"{r.ProdCode} {r.BusinessFlagCN} {r.InitDate:yyyy-MM-dd} {r.FundSettleDate} {r.CreditTypeCN}"));
+    }
+
+    private StockCheckOperationModel Stock()
+    {
+        return new StockCheckOperationModel("V1", menuId) { CreditTypeList = FlowDetailContext.CreditTypeList, ProdtaNoList = Registrars() };
     }
 
     private IList<ProdExchArgInfo> Registrars()
