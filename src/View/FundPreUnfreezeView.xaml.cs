@@ -34,7 +34,8 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
         }
 
         /// <summary>
-        /// A query only counts the records: once the count is in, the pager goes to page 1, which loads its rows.
+        /// A query only counts the records: once the count is in, the pager goes to page 1, which loads its rows;
+        /// a count of 0 goes to page 0, which empties the grid.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -42,9 +43,9 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.View
             {
                 model.PropertyChanged += (o, args) =>
                 {
-                    if (args.PropertyName == nameof(model.RecordCount) && model.RecordCount > 0)
+                    if (args.PropertyName == nameof(model.RecordCount))
                     {
-                        model.CurrentPage = 1;
+                        model.CurrentPage = model.RecordCount > 0 ? 1 : 0;
                     }
                 };
             }

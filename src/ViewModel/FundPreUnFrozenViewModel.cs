@@ -384,10 +384,10 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
                     // date is shown instead.
                     item.OrigFundSettleDate = res.OrigFundSettleDate == 0 ? item.FundSettleDate : Tools.IntToDateTime(res.OrigFundSettleDate);
 
-                    // The registrar name comes from the loaded product list; when nothing matches,
-                    // the registrar number is shown.
-                    var pt = ProdCodeList.FirstOrDefault(i => i.ProdTaNo == item.ProdtaNo);
-                    item.ProdtaName = pt?.ProdName ?? item.ProdtaNo;
+                    // The registrar name comes from the registrar list; when nothing matches, the
+                    // registrar number is shown.
+                    var pt = ProdtaNoList.FirstOrDefault(i => i.ProdtaNo == item.ProdtaNo);
+                    item.ProdtaName = pt?.ProdtaName ?? item.ProdtaNo;
                     var fl = BusinessFlagList.FirstOrDefault(i => i.Key == item.BusinessFlag);
                     // An unknown business flag is shown as its numeric value.
                     item.BusinessFlagCN = fl?.Value ?? item.BusinessFlag.ToString();

@@ -615,10 +615,10 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
                             // An original date of 0 means the date was never changed, so the
                             // current settlement date is shown as the original.
                             model.OrigFundSettleDate = item.OrigFundSettleDate == 0 ? model.FundSettleDate : Tools.IntToDateTime(item.OrigFundSettleDate);
-                            // The TA name is looked up in the product list loaded for the selected
-                            // TA. Without a match, the TA number itself is shown.
-                            var prodCodeInfo = ProdCodeList.FirstOrDefault(i => i.ProdTaNo == model.ProdtaNo);
-                            model.ProdtaName = prodCodeInfo?.ProdName ?? model.ProdtaNo;
+                            // The TA name is looked up in the TA list. Without a match, the TA
+                            // number itself is shown.
+                            var prodtaInfo = ProdtaNoList.FirstOrDefault(i => i.ProdtaNo == model.ProdtaNo);
+                            model.ProdtaName = prodtaInfo?.ProdtaName ?? model.ProdtaNo;
                             var business = BusinessFlagList.FirstOrDefault(i => i.Key == model.BusinessFlag);
                             // A business flag missing from the list is shown as its numeric value.
                             model.BusinessFlagCN = business?.Value ?? model.BusinessFlag.ToString();
