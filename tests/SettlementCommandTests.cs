@@ -6,7 +6,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The server calls of the jobs whose screens are WPF: the settlement manager page and the delayed settlement.
+/// The server calls that run after a dialog or a confirm box: the settle-date change, the pre-unfreeze and the delayed settlement.
 /// </summary>
 public class SettlementCommandTests
 {
@@ -15,17 +15,6 @@ public class SettlementCommandTests
     private static CommandManager Commands
     {
         get { return FlowDetailContext.CommandManager; }
-    }
-
-    [Fact]
-    public void SettlementsAreCountedAndPagedWithTheFilters()
-    {
-        Assert.Equal(3, Run(Commands.SettlementQueryRecordCountCommand, new SettlementQueryRecordCountRequest { MenuId = menuId, ProdTaNo = "!", ProdCode = "!", EnBusinessFlag = "44124" }).Result);
-        Assert.Equal(2, Run(Commands.SettlementQueryRecordCountCommand, new SettlementQueryRecordCountRequest { MenuId = menuId, ProdTaNo = "!", ProdCode = "!", EnBusinessFlag = "44124,44142", BeginDate = 20261210, EndDate = 20261210 }).Result);
-        Assert.Equal(2, Run(Commands.SettlementQueryRecordCountCommand, new SettlementQueryRecordCountRequest { MenuId = menuId, ProdTaNo = "18", ProdCode = "!", EnBusinessFlag = "" }).Result);
-
-        var page = Run(Commands.SettlementQueryCommand, new SettlementQueryRequest { MenuId = menuId, ProdTaNo = "!", ProdCode = "!", EnBusinessFlag = "44124", PageNo = 2, PageSize = 2 }).Result;
-        Assert.Equal("98 P9801 现金理财一号 20261211 44124 8000 20261214 1", page.Select(s => $"{s.ProdtaNo} {s.ProdCode} {s.ProdName} {s.InitDate} {s.BusinessFlag} {s.ClearBalance} {s.FundSettleDate} {s.RowCount}").Single());
     }
 
     [Fact]
