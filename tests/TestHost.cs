@@ -6,7 +6,6 @@ using PELVORIO.Wpf.Core.Sdk;
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using TORREBEX.Communication;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -48,22 +47,5 @@ static class TestHost
             await Task.Delay(20);
         }
         Assert.True(done());
-    }
-
-    /// <summary>
-    /// Index numbers packed as a page asks for them.
-    /// </summary>
-    public static byte[] Pack(params int[] indexes)
-    {
-        using (var packer = new T2Packer())
-        {
-            packer.BeginPack();
-            foreach (var index in indexes)
-            {
-                packer.AddField("indexno", (sbyte)'I', index);
-            }
-            packer.EndPack();
-            return packer.PackerBuffer;
-        }
     }
 }
