@@ -40,8 +40,10 @@ public class DataCheckFlowTests
     public async Task ShareCheckPagesTheRegistrarsNodeAndAdjustsAllButBankWealth()
     {
         var stock = (await Open()).StockCheckOperation;
+        stock.ProdtaNo = stock.ProdtaNoList.First(r => r.ProdtaNo == "05");
         stock.ProdtaNo = stock.ProdtaNoList.First(r => r.ProdtaNo == "98");
         await Idle(stock);
+        Assert.Equal(new[] { "!", "P9801" }, stock.ProdCodeList.Select(p => p.ProdCode));
         stock.CreditTypes = CreditTypes('2', '3');
         stock.CheckStatus = stock.CheckStatusList.Where(s => s.Key == '0').ToList();
         stock.QueryCommand.Execute(null);
@@ -50,6 +52,7 @@ public class DataCheckFlowTests
             stock.DataSource.Select(r => $"{r.SettId} {r.FundAccount} {r.ProdtaName} {r.ProdName} {r.CreditTypeCN} {r.DivCreditTypeCN} {r.IsAdjust}"));
 
         stock.PageManager.PageSize = 1;
+        stock.PageManager.CurrentPage = 1;
         stock.PageManager.CurrentPage = 2;
         await Loaded(stock, 1);
         Assert.Equal("10006", stock.DataSource.Single().FundAccount);

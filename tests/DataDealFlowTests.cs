@@ -16,6 +16,7 @@ public class DataDealFlowTests
         Assert.Same(FlowDetailContext.BusinessFlag, flow.BusinessFlagList);
         Assert.Equal(20261211, flow.DelayDate);
 
+        flow.ProdtaNo = flow.ProdExchArgInfos[2];
         flow.ProdtaNo = flow.ProdExchArgInfos[0];
         await TestHost.Until(() => !flow.ProdCodeRefresh && flow.ProdCode != null);
         Assert.Equal(new[] { "P0501", "P0502" }, flow.ProdCodeList.Select(p => p.ProdCode));
@@ -28,10 +29,33 @@ public class DataDealFlowTests
         Assert.Empty(flow.DataSource);
 
         flow.FlowStatus = FlowStatus.Finshed;
+        var rows = new[] { "True 20261209 50000 1 一号登记机构 稳健理财一号 理财销售赎回", "False 20261210 80000 1 一号登记机构 稳健理财一号 理财销售赎回" };
         flow.QueryCommand.Execute(null);
         await TestHost.Until(() => !flow.IsActive);
-        Assert.Equal(new[] { "True 20261209 50000 1 一号登记机构 稳健理财一号 理财销售赎回", "False 20261210 80000 1 一号登记机构 稳健理财一号 理财销售赎回" },
-            flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
+        Assert.Equal(rows, flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
+
+        // The registrar changes while the query runs: the query keeps the selections it began with.
+        flow.QueryCommand.Execute(null);
+        flow.ProdtaNo = flow.ProdExchArgInfos[1];
+        await TestHost.Until(() => !flow.IsActive && !flow.ProdCodeRefresh);
+        Assert.Equal(rows, flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
+    }
+
+    [Fact]
+    public async Task AQueryRunningWhenTheStepClosesEndsInTheRowsItBeganWith()
+    {
+        var flow = (OFundDataDealFlow)TestHost.Flow(Constant.FLOW_OFUND_DATA_DEAL);
+        flow.Open();
+        flow.FlowStatus = FlowStatus.Finshed;
+        flow.ProdtaNo = flow.ProdExchArgInfos[0];
+        await TestHost.Until(() => flow.ProdCode != null);
+        flow.BusinessFlag = flow.BusinessFlagList.First(f => f.Key == 44124);
+
+        var rows = flow.DataSource;
+        flow.QueryCommand.Execute(null);
+        flow.Close();
+        await TestHost.Until(() => !flow.IsActive);
+        Assert.Equal(2, rows.Count);
     }
 
     [Fact]

@@ -22,12 +22,15 @@ public class SettleMangerTests
     public async Task SettleDateChangeCountsThenLoadsAPageWithTheRegistrarsName()
     {
         var change = (await Open()).OFundSettleDateChangeViewModel;
+        change.ProdtaNo = change.ProdtaNoList.First(r => r.ProdtaNo == "18");
         change.ProdtaNo = change.ProdtaNoList.First(r => r.ProdtaNo == "05");
         await TestHost.Until(() => !change.ProdCodeRefresh && change.ProdCode != null);
+        Assert.Equal(new[] { "!", "P0501", "P0502" }, change.ProdCodeList.Select(p => p.ProdCode));
         change.QueryCommand.Execute(null);
         await TestHost.Until(() => !change.IsActive);
         Assert.Equal(2, change.RecordCount);
 
+        change.CurrentPage = 1;
         change.CurrentPage = 1;
         await TestHost.Until(() => !change.IsActive);
         Assert.Equal(new[] { "05 一号登记机构 P0501 稳健理财一号 理财销售赎回 2026-12-11", "05 一号登记机构 P0502 稳健理财二号 理财销售强赎 2026-12-12" },
@@ -39,18 +42,22 @@ public class SettleMangerTests
     }
 
     [Fact]
-    public async Task PreUnfreezeCountsThenLoadsAPageWithTheRegistrarsName()
+    public async Task PreUnfreezeCountsThenLoadsAPageOfTheFundAccountWithTheRegistrarsName()
     {
         var unfreeze = (await Open()).FundPreUnfreezeModel;
-        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "98");
+        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "05");
+        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "18");
         await TestHost.Until(() => !unfreeze.ProdCodeRefresh && unfreeze.ProdCode != null);
+        Assert.Equal(new[] { "!", "P1801" }, unfreeze.ProdCodeList.Select(p => p.ProdCode));
+        unfreeze.FundAccount = "10003";
         unfreeze.QueryCommand.Execute(null);
         await TestHost.Until(() => !unfreeze.IsActive);
         Assert.Equal(1, unfreeze.RecordCount);
 
         unfreeze.CurrentPage = 1;
+        unfreeze.CurrentPage = 1;
         await TestHost.Until(() => !unfreeze.IsActive);
-        Assert.Equal("98 三号登记机构 P9801 现金理财一号 理财销售赎回", unfreeze.DataSource.Select(r => $"{r.ProdtaNo} {r.ProdtaName} {r.ProdCode} {r.ProdName} {r.BusinessFlagCN}").Single());
+        Assert.Equal("18 二号登记机构 P1801 成长理财一号 理财销售赎回", unfreeze.DataSource.Select(r => $"{r.ProdtaNo} {r.ProdtaName} {r.ProdCode} {r.ProdName} {r.BusinessFlagCN}").Single());
     }
 
     /// <summary>

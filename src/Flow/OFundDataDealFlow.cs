@@ -23,6 +23,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
     {
         private IList<PrdNodeRule> prdNodeRules;
         private string versionNo = "";
+        private int prodtaChanges;
 
         public OFundDataDealFlow(IBatch batch, StepInfo step) : base(batch, step) { }
 
@@ -151,9 +152,17 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
                             IsActive = true;
                             var availableNodes = SettleNode.AvailableNodes;
                             // The node is matched from the available nodes and the rules loaded in
-                            // OpenPlugin, using the selected registrar; node.NodeId is read below
-                            // without a null check, unlike in Query.
+                            // OpenPlugin, using the selected registrar; with no match nothing is
+                            // sent, as in Query.
                             SettNode node = FlowDetailContext.MatchPrdNodeByTa(availableNodes,prdNodeRules, ProdtaNo.ProdtaNo);
+                            if (node == null)
+                            {
+                                IsActive = false;
+                                Tools.MessageBox($"未获取到有效的清算节点", MessageBoxEm.Info);
+                                return;
+                            }
+                            string prodtaNo = ProdtaNo.ProdtaNo, prodCode = ProdCode.ProdCode;
+                            int flag = BusinessFlag.Key;
 
                             // DealPreClear and the later queries block on ExecuteSync, so they run
                             // on a worker thread to keep the dialog owner responsive while
@@ -162,16 +171,18 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
                              {
                                  // Dates and delay count come from the dialog view model, which
                                  // may have been edited, not from this step's AffirmDate and
-                                 // DelayDate; registrar, product and business type come from the
-                                 // current selection.
-                                 return DealPreClear(viewmodel.AffirmDate, viewmodel.DelayDate, ProdtaNo.ProdtaNo, ProdCode.ProdCode, BusinessFlag.Key, viewmodel.DelayDay, node.NodeId,MenuId);
+                                 // DelayDate; registrar, product and business type are the
+                                 // selection read above, before the worker runs.
+                                 return DealPreClear(viewmodel.AffirmDate, viewmodel.DelayDate, prodtaNo, prodCode, flag, viewmodel.DelayDay, node.NodeId,MenuId);
                              });
                             IsActive = false;
                             if (taskResult.IsError)
                             {
                                 Tools.MessageBox($"延迟交收处理失败，错误信息：{taskResult.ErrorInfo}", MessageBoxEm.Error);
                             }
-                            else
+                            // The rows are read again only while the step is open: ClosedPlugin
+                            // may have run while the deal was sent.
+                            else if (DataSource != null)
                             {
                                 Query(node);
                             }
@@ -201,13 +212,17 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
             if (node != null)
             {
                 IsActive = true;
-                // DataSource is created in OpenPlugin and set to null in ClosedPlugin, so Query
-                // must only run while the plugin is open.
-                DataSource.Clear();
+                // The selections and the rows' collection are read once here, on the UI thread: a
+                // registrar change or ClosedPlugin while the query runs leaves this query as it began.
+                ProdExchArgInfo prodta = ProdtaNo;
+                ProdCodeInfo prod = ProdCode;
+                KeyValue<int, string> flag = BusinessFlag;
+                var dataSource = DataSource;
+                dataSource.Clear();
 
                 //延迟
                 var task1 = await Task.Run(() => {
-                    return QueryByNode(node, 1);
+                    return QueryByNode(node, 1, prodta, prod, flag);
                 });
                 if (task1.IsError)
                 {
@@ -217,12 +232,12 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
                 {
                     foreach (var item in task1.Result)
                     {
-                        DataSource.Add(item);
+                        dataSource.Add(item);
                     }
                     //执行
                     var task2 = await Task.Run(() =>
                     {
-                        return QueryByNode(node, 0);
+                        return QueryByNode(node, 0, prodta, prod, flag);
                     });
                     if (task2.IsError)
                     {
@@ -232,7 +247,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
                     {
                         foreach (var item in task2.Result)
                         {
-                            DataSource.Add(item);
+                            dataSource.Add(item);
                         }
                     }
                 }
@@ -254,17 +269,23 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
             // selected while the new list loads.
             ProdCode = null;
             ProdCodeList?.Clear();
+            int change = ++prodtaChanges;
+            // ProdCodeRefresh stays true for the length of the background product query, so
+            // bindings can show that the list is reloading.
+            ProdCodeRefresh = prodta != null;
             if (prodta != null)
             {
-                // ProdCodeRefresh stays true for the length of the background product query, so
-                // bindings can show that the list is reloading.
-                ProdCodeRefresh = true;
                 var queryTask = await Task.Run(() =>
                {
                    // The product list is scoped to the deployed version found in OpenPlugin and to
                    // the chosen registrar; the last argument is passed as an empty filter.
                    return FlowDetailContext.QueryProdCode(MenuId, versionNo, prodta.ProdtaNo, "");
                });
+                // A later registrar change has cleared the list and owns it now.
+                if (change != prodtaChanges)
+                {
+                    return;
+                }
                 ProdCodeRefresh = false;
                 if (queryTask.IsError)
                 {
@@ -289,15 +310,14 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
         /// <summary>
         /// 预清算查询
         /// </summary>
-        private ITaskResult<IList<PrdPreClearModel>> QueryByNode(SettNode prodNode,int actionIn)
+        private ITaskResult<IList<PrdPreClearModel>> QueryByNode(SettNode prodNode,int actionIn, ProdExchArgInfo prodta, ProdCodeInfo prod, KeyValue<int, string> flag)
         {
             ITaskResult<IList<PrdPreClearModel>> taskResult = new TaskResult<IList<PrdPreClearModel>>();
 
             IList<PrdPreClearModel> list;
             string errorMsg;
-            // Reads the registrar, product and business type selections when the worker runs, so
-            // changing them during a query affects the request.
-            if (QueryPreClear(actionIn, AffirmDate, DelayDate, ProdtaNo.ProdtaNo, ProdCode.ProdCode, BusinessFlag.Key, prodNode.NodeId, MenuId, out list, out errorMsg))
+            // The registrar, product and business type are those that Query read when it began.
+            if (QueryPreClear(actionIn, AffirmDate, DelayDate, prodta, prod, flag, prodNode.NodeId, MenuId, out list, out errorMsg))
             {
                 taskResult.IsError = false;
                 taskResult.Result = list;
@@ -316,14 +336,14 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
         /// </summary>
         /// <param name="affirmDate"></param>
         /// <param name="delayDate"></param>
-        /// <param name="prodtaNo"></param>
-        /// <param name="prodCode"></param>
+        /// <param name="prodta"></param>
+        /// <param name="prod"></param>
         /// <param name="flag"></param>
         /// <param name="nodeId"></param>
         /// <param name="menuId"></param>
         /// <param name="actionIn"></param>
         /// <returns></returns>
-        private bool QueryPreClear(int actionIn, int affirmDate, int delayDate, string prodtaNo, string prodCode, int flag, int nodeId, int menuId, out IList<PrdPreClearModel> list, out string errorMsg)
+        private bool QueryPreClear(int actionIn, int affirmDate, int delayDate, ProdExchArgInfo prodta, ProdCodeInfo prod, KeyValue<int, string> flag, int nodeId, int menuId, out IList<PrdPreClearModel> list, out string errorMsg)
         {
             bool result = false;
             IList<PrdPreClearModel> models = null;
@@ -333,9 +353,9 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
                 AffirmDate = affirmDate,
                 SettleDate = delayDate,
                 ActionIn = actionIn,
-                ProdtaNo = prodtaNo,
-                ProdCode = prodCode,
-                BusinessFlag = flag,
+                ProdtaNo = prodta.ProdtaNo,
+                ProdCode = prod.ProdCode,
+                BusinessFlag = flag.Key,
                 MenuId = menuId,
             };
 
@@ -352,11 +372,11 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow
                             AffirmDate = item.AffirmDate,
                             SettleDate = item.SettleDate,
                             ProdtaNo = item.ProdtaNo,
-                            ProdtaName = ProdtaNo.ProdtaName,
+                            ProdtaName = prodta.ProdtaName,
                             ProdCode = item.ProdCode,
-                            ProdName = ProdCode.ProdName,
+                            ProdName = prod.ProdName,
                             BusinessFlag = item.BusinessFlag,
-                            BusinessFlagCN = BusinessFlag.Value,
+                            BusinessFlagCN = flag.Value,
                             SumBalance = item.SumBalance,
                             Remark = item.Remark,
                             IsPre = actionIn == 1,

@@ -279,6 +279,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model
         where Z : PrdCheckCondition
     {
         private string versionNo;
+        private int prodtaChanges;
         protected int menuId;
         protected IList<ProdCodeInfo> tempProdCodeList;
 
@@ -531,16 +532,22 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model
             // selected while the list reloads.
             ProdCode = null;
             ProdCodeList?.Clear();
+            int change = ++prodtaChanges;
+            ProdCodeRefresh = prodta != null;
             if (prodta != null)
             {
                 //查询产品集合
-                ProdCodeRefresh = true;
                 var result = await Task.Run(() =>
                     {
                         // The "all" marker is sent as an empty set number.
                         string ta = prodta.ProdtaNo == "!" ? string.Empty : prodta.ProdtaNo;
                         return FlowDetailContext.QueryProdCode(menuId, versionNo, ta, string.Empty);
                     });
+                // A later change of set has cleared the list and owns it, and the refresh flag, now.
+                if (change != prodtaChanges)
+                {
+                    return;
+                }
                 if (result.IsError)
                 {
                     Tools.MessageBox(result.ErrorInfo, MessageBoxEm.Error, System.Windows.MessageBoxButton.OK);

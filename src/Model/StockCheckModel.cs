@@ -175,9 +175,9 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model
                                 }
                                 else if (res.ErrorLevel == ErrorLevel.Error)
                                 {
-                                    // An Error level is shown with the Information icon and any
-                                    // other level with Unknown; only Warning gets Warn.
-                                    type = MessageBoxEm.Information;
+                                    // An Error level is shown with the Error icon and any other
+                                    // level with Unknown; only Warning gets Warn.
+                                    type = MessageBoxEm.Error;
                                 }
 
                                 Tools.MessageBox(res.ErrorInfo, type, System.Windows.MessageBoxButton.OK);

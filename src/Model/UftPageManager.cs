@@ -238,6 +238,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model
         /// </summary>
         private async void PageChanged(int page)
         {
+            int change = ++pageChanges;
             IsNowLoading = true;
 
             // Cleared before the fetch, so the grid shows no rows while loading.
@@ -271,13 +272,21 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model
                     }
                 }
 
-                foreach (var task in await Task.WhenAll(tasks))
+                var results = await Task.WhenAll(tasks);
+                // A later page change has cleared the rows and owns them, and the loading flag, now.
+                if (change != pageChanges)
+                {
+                    return;
+                }
+                foreach (var task in results)
                 {
                     if (task.IsError)
                     {
                         SettleDomain.Tools.MessageBox(task.ErrorInfo, MessageBoxEm.Error, System.Windows.MessageBoxButton.OK);
-                        // On the first error IsNowLoading stays true and rows already added from
-                        // earlier nodes remain.
+                        // On the first error the rows already added from earlier nodes are
+                        // removed, so no part of a page is shown.
+                        dataSource.Clear();
+                        IsNowLoading = false;
                         return;
                     }
                     else
@@ -324,6 +333,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Model
 
         private bool isNowLoading;
         private int currentPage;
+        private int pageChanges;
         private int pageSize = 1000;
         private int totalRecordCount;
     }

@@ -36,6 +36,10 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
 
         private int menuId;
 
+        private int prodtaChanges;
+
+        private int pageChanges;
+
         #region 字段
         /// <summary>
         /// Snapshot of the filters taken at query time, so paging keeps using them even after the
@@ -151,9 +155,11 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
             // with no "all" entry.
             ProdCodeList?.Clear();
 
+            int change = ++prodtaChanges;
+            // A null registrar loads nothing, so the refresh flag is set only for a registrar.
+            ProdCodeRefresh = prodta != null;
             if (prodta != null)
             {
-                ProdCodeRefresh = true;
                 var res = await Task.Run(() =>
                 {
                     // "!" is the "all registrars" marker; it is sent to the product lookup as an
@@ -163,6 +169,11 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
 
                     return tres;
                 });
+                // A later registrar change has cleared the list and owns it, and the refresh flag, now.
+                if (change != prodtaChanges)
+                {
+                    return;
+                }
                 if (res.IsError)
                 {
                     Tools.MessageBox(res.ErrorInfo, MessageBoxEm.Error, MessageBoxButton.OK);
@@ -183,7 +194,6 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
                     ProdCode = ProdCodeList?.FirstOrDefault();
                 }
 
-                // Only reset on the non-null path; a null registrar never sets the refresh flag.
                 ProdCodeRefresh = false;
             }
         }
@@ -232,15 +242,20 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
             // Clearing happens before the page check, so any page change, including to 0, empties
             // the grid.
             this.DataSource.Clear();
+            int change = ++pageChanges;
+            IsActive = page > 0;
             if (page > 0)
             {
-                IsActive = true;
-
                 var res = await Task.Run(() =>
                 {
                     var tres = GetRecord(page, this.PageSize, this.menuId, condition.ProdTaNo, condition.ProdCode, condition.EnBusinessFlag, condition.FundAccount);
                     return tres;
                 });
+                // A later page change has cleared the grid and owns it, and the busy flag, now.
+                if (change != pageChanges)
+                {
+                    return;
+                }
                 if (res.IsError)
                 {
                     Tools.MessageBox(res.ErrorInfo, MessageBoxEm.Error, MessageBoxButton.OK);
@@ -330,9 +345,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
         {
             var result = new TaskResult<int>();
 
-            // FundAccount is passed in but not put on the request, so the account filter does not
-            // affect the count.
-            var request = new SettlementQueryRecordCountRequest { MenuId = menuid, ProdTaNo = prodtaNo, ProdCode = prodCode, EnBusinessFlag = enBusinessFlag };
+            var request = new SettlementQueryRecordCountRequest { MenuId = menuid, ProdTaNo = prodtaNo, ProdCode = prodCode, EnBusinessFlag = enBusinessFlag, FundAccount = fundAccount };
             FlowDetailContext.CommandManager.SettlementQueryRecordCountCommand.ExecuteSync(request, wr =>
             {
                 result.IsError = wr.IsError;
@@ -352,9 +365,8 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
         {
             var result = new TaskResult<IList<SettlementModel>>();
 
-            // As with the count, the fund account is not sent, so both queries use the same
-            // filters.
-            var request = new SettlementQueryRequest { MenuId = menuid, PageNo = pageIndex, PageSize = pageSize, ProdTaNo = prodtaNo, ProdCode = prodCode, EnBusinessFlag = enBusinessFlag };
+            // The same filters as the count, the fund account included.
+            var request = new SettlementQueryRequest { MenuId = menuid, PageNo = pageIndex, PageSize = pageSize, ProdTaNo = prodtaNo, ProdCode = prodCode, EnBusinessFlag = enBusinessFlag, FundAccount = fundAccount };
             FlowDetailContext.CommandManager.SettlementQueryCommand.ExecuteSync(request, wr =>
             {
                 result.IsError = wr.IsError;
@@ -407,8 +419,9 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
         {
             ITaskResult result = new TaskResult();
 
-            // Rows are identified by registrar, product and business flag only.
-            var request = new FundPreUnFrozenRequest { ProdtaNo = model.ProdtaNo, ProdCode = model.ProdCode, BusinessFlag = model.BusinessFlag, MenuId = menuid };
+            // Rows are identified by registrar, product and business flag, within the fund account
+            // that the query that loaded them was filtered on.
+            var request = new FundPreUnFrozenRequest { ProdtaNo = model.ProdtaNo, ProdCode = model.ProdCode, BusinessFlag = model.BusinessFlag, FundAccount = condition.FundAccount, MenuId = menuid };
             FlowDetailContext.CommandManager.FundPreUnFrozenCommand.ExecuteSync(request, res =>
             {
                 result.IsError = res.IsError;

@@ -48,6 +48,8 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
         private int currentPage;
         private int pageSize;
         private int recordCount;
+        private int prodtaChanges;
+        private int pageChanges;
         #endregion
 
         #region 构造函数
@@ -317,11 +319,11 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
             // cannot stay selected while the new list loads.
             ProdCode = null;
             ProdCodeList?.Clear();
+            int change = ++prodtaChanges;
+            // Stays true while the product list loads; a null TA loads nothing.
+            ProdCodeRefresh = prodta != null;
             if (prodta != null)
             {
-                // Stays true while the product list loads. It is only reset on the path with a
-                // non-null TA.
-                ProdCodeRefresh = true;
                 var taskResult = await Task.Run(() =>
                 {
                     // "!" is the "全部" entry. For the product-code lookup it is sent as an empty TA
@@ -329,6 +331,11 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
                     string prodtaNo = prodta.ProdtaNo == "!" ? "" : prodta.ProdtaNo;
                     return FlowDetailContext.QueryProdCode(menuId, versionNo, prodtaNo, "");
                 });
+                // A later TA change has cleared the list and owns it, and the refresh flag, now.
+                if (change != prodtaChanges)
+                {
+                    return;
+                }
                 if (taskResult.IsError)
                 {
                     //数据查询出现失败！
@@ -394,15 +401,21 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.ViewModel
             // grid empty.
             DataSource.Clear();
             IsSelAll = false;
+            int change = ++pageChanges;
+            IsActive = page > 0;
             if (page > 0)
             {
-                IsActive = true;
                 var taskResult = await Task.Run(() =>
                 {
                     // Paging reads the filters saved by the last Query, not the current screen
                     // values. Changing a filter has no effect on paging until Query runs again.
                     return GetRecord(page, PageSize, menuId, condition.ProdTaNo, condition.ProdCode, condition.EnBusinessFlag, condition.BeginDate, condition.EndDate);
                 });
+                // A later page change has cleared the grid and owns it, and the busy flag, now.
+                if (change != pageChanges)
+                {
+                    return;
+                }
                 if (taskResult.IsError)
                 {
                     //数据查询出现失败！

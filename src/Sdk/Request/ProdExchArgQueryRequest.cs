@@ -22,7 +22,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk.Request
         protected override void AddParams(IT2Packer packer)
         {
             packer.AddField("prodta_no", (sbyte)'S', TaNo);
-            packer.AddField("version_no", (sbyte)'I', VersionNo);
+            packer.AddField("version_no", (sbyte)'S', VersionNo);
             packer.AddField("action_in", (sbyte)'I', ActionIn);
         }
     }

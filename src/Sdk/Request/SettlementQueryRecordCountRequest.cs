@@ -18,6 +18,8 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk.Request
 
         public string EnBusinessFlag { get; set; }
 
+        public string FundAccount { get; set; }
+
         public int BeginDate { get; set; }
 
         public int EndDate { get; set; }
@@ -32,6 +34,7 @@ namespace PELVORIO.Plugins.UfpSettleFlowDetail.HT.Sdk.Request
             packer.AddField("prod_code", (sbyte)'S', ProdCode);
             packer.AddField("prodta_no", (sbyte)'S', ProdTaNo);
             packer.AddField("en_business_flag", (sbyte)'S', EnBusinessFlag);
+            packer.AddField("fund_account", (sbyte)'S', FundAccount);
             packer.AddField("begin_date", (sbyte)'I', BeginDate);
             packer.AddField("end_date", (sbyte)'I', EndDate);
         }
