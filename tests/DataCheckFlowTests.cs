@@ -40,8 +40,8 @@ public class DataCheckFlowTests
     public async Task ShareCheckPagesTheRegistrarsNodeAndAdjustsAllButBankWealth()
     {
         var stock = (await Open()).StockCheckOperation;
-        stock.ProdtaNo = stock.ProdtaNoList.First(r => r.ProdtaNo == "05");
-        stock.ProdtaNo = stock.ProdtaNoList.First(r => r.ProdtaNo == "98");
+        stock.ProdtaNo = stock.ProdtaNoList.ElementAt(1);
+        stock.ProdtaNo = stock.ProdtaNoList.ElementAt(3);
         await Idle(stock);
         Assert.Equal(new[] { "!", "P9801" }, stock.ProdCodeList.Select(p => p.ProdCode));
         stock.CreditTypes = CreditTypes('2', '3');

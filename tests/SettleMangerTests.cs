@@ -22,8 +22,8 @@ public class SettleMangerTests
     public async Task SettleDateChangeCountsThenLoadsAPageWithTheRegistrarsName()
     {
         var change = (await Open()).OFundSettleDateChangeViewModel;
-        change.ProdtaNo = change.ProdtaNoList.First(r => r.ProdtaNo == "18");
-        change.ProdtaNo = change.ProdtaNoList.First(r => r.ProdtaNo == "05");
+        change.ProdtaNo = change.ProdtaNoList.ElementAt(2);
+        change.ProdtaNo = change.ProdtaNoList.ElementAt(1);
         await TestHost.Until(() => !change.ProdCodeRefresh && change.ProdCode != null);
         Assert.Equal(new[] { "!", "P0501", "P0502" }, change.ProdCodeList.Select(p => p.ProdCode));
         change.QueryCommand.Execute(null);
@@ -45,8 +45,8 @@ public class SettleMangerTests
     public async Task PreUnfreezeCountsThenLoadsAPageOfTheFundAccountWithTheRegistrarsName()
     {
         var unfreeze = (await Open()).FundPreUnfreezeModel;
-        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "05");
-        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "18");
+        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(1);
+        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(2);
         await TestHost.Until(() => !unfreeze.ProdCodeRefresh && unfreeze.ProdCode != null);
         Assert.Equal(new[] { "!", "P1801" }, unfreeze.ProdCodeList.Select(p => p.ProdCode));
         unfreeze.FundAccount = "10003";
