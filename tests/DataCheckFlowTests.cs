@@ -40,8 +40,11 @@ public class DataCheckFlowTests
     public async Task ShareCheckPagesTheRegistrarsNodeAndAdjustsAllButBankWealth()
     {
         var stock = (await Open()).StockCheckOperation;
-        stock.ProdtaNo = stock.ProdtaNoList.ElementAt(1);
-        stock.ProdtaNo = stock.ProdtaNoList.ElementAt(3);
+        TestHost.WhileTheServerWaits(() =>
+        {
+            stock.ProdtaNo = stock.ProdtaNoList.ElementAt(1);
+            stock.ProdtaNo = stock.ProdtaNoList.ElementAt(3);
+        });
         await Idle(stock);
         Assert.Equal(new[] { "!", "P9801" }, stock.ProdCodeList.Select(p => p.ProdCode));
         stock.CreditTypes = CreditTypes('2', '3');
@@ -52,8 +55,11 @@ public class DataCheckFlowTests
             stock.DataSource.Select(r => $"{r.SettId} {r.FundAccount} {r.ProdtaName} {r.ProdName} {r.CreditTypeCN} {r.DivCreditTypeCN} {r.IsAdjust}"));
 
         stock.PageManager.PageSize = 1;
-        stock.PageManager.CurrentPage = 1;
-        stock.PageManager.CurrentPage = 2;
+        TestHost.WhileTheServerWaits(() =>
+        {
+            stock.PageManager.CurrentPage = 1;
+            stock.PageManager.CurrentPage = 2;
+        });
         await Loaded(stock, 1);
         Assert.Equal("10006", stock.DataSource.Single().FundAccount);
 

@@ -16,8 +16,11 @@ public class DataDealFlowTests
         Assert.Same(FlowDetailContext.BusinessFlag, flow.BusinessFlagList);
         Assert.Equal(20261211, flow.DelayDate);
 
-        flow.ProdtaNo = flow.ProdExchArgInfos[2];
-        flow.ProdtaNo = flow.ProdExchArgInfos[0];
+        TestHost.WhileTheServerWaits(() =>
+        {
+            flow.ProdtaNo = flow.ProdExchArgInfos[2];
+            flow.ProdtaNo = flow.ProdExchArgInfos[0];
+        });
         await TestHost.Until(() => !flow.ProdCodeRefresh && flow.ProdCode != null);
         Assert.Equal(new[] { "P0501", "P0502" }, flow.ProdCodeList.Select(p => p.ProdCode));
         Assert.Equal("P0501", flow.ProdCode.ProdCode);
@@ -35,8 +38,11 @@ public class DataDealFlowTests
         Assert.Equal(rows, flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
 
         // The registrar changes while the query runs: the query keeps the selections it began with.
-        flow.QueryCommand.Execute(null);
-        flow.ProdtaNo = flow.ProdExchArgInfos[1];
+        TestHost.WhileTheServerWaits(() =>
+        {
+            flow.QueryCommand.Execute(null);
+            flow.ProdtaNo = flow.ProdExchArgInfos[1];
+        });
         await TestHost.Until(() => !flow.IsActive && !flow.ProdCodeRefresh);
         Assert.Equal(rows, flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
     }
@@ -52,8 +58,11 @@ public class DataDealFlowTests
         flow.BusinessFlag = flow.BusinessFlagList.First(f => f.Key == 44124);
 
         var rows = flow.DataSource;
-        flow.QueryCommand.Execute(null);
-        flow.Close();
+        TestHost.WhileTheServerWaits(() =>
+        {
+            flow.QueryCommand.Execute(null);
+            flow.Close();
+        });
         await TestHost.Until(() => !flow.IsActive);
         Assert.Equal(2, rows.Count);
     }

@@ -22,16 +22,22 @@ public class SettleMangerTests
     public async Task SettleDateChangeCountsThenLoadsAPageWithTheRegistrarsName()
     {
         var change = (await Open()).OFundSettleDateChangeViewModel;
-        change.ProdtaNo = change.ProdtaNoList.ElementAt(2);
-        change.ProdtaNo = change.ProdtaNoList.ElementAt(1);
+        TestHost.WhileTheServerWaits(() =>
+        {
+            change.ProdtaNo = change.ProdtaNoList.ElementAt(2);
+            change.ProdtaNo = change.ProdtaNoList.ElementAt(1);
+        });
         await TestHost.Until(() => !change.ProdCodeRefresh && change.ProdCode != null);
         Assert.Equal(new[] { "!", "P0501", "P0502" }, change.ProdCodeList.Select(p => p.ProdCode));
         change.QueryCommand.Execute(null);
         await TestHost.Until(() => !change.IsActive);
         Assert.Equal(2, change.RecordCount);
 
-        change.CurrentPage = 1;
-        change.CurrentPage = 1;
+        TestHost.WhileTheServerWaits(() =>
+        {
+            change.CurrentPage = 1;
+            change.CurrentPage = 1;
+        });
         await TestHost.Until(() => !change.IsActive);
         Assert.Equal(new[] { "05 一号登记机构 P0501 稳健理财一号 理财销售赎回 2026-12-11", "05 一号登记机构 P0502 稳健理财二号 理财销售强赎 2026-12-12" },
             change.DataSource.Select(r => $"{r.ProdtaNo} {r.ProdtaName} {r.ProdCode} {r.ProdName} {r.BusinessFlagCN} {r.OrigFundSettleDate:yyyy-MM-dd}"));
@@ -45,8 +51,11 @@ public class SettleMangerTests
     public async Task PreUnfreezeCountsThenLoadsAPageOfTheFundAccountWithTheRegistrarsName()
     {
         var unfreeze = (await Open()).FundPreUnfreezeModel;
-        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(1);
-        unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(2);
+        TestHost.WhileTheServerWaits(() =>
+        {
+            unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(1);
+            unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(2);
+        });
         await TestHost.Until(() => !unfreeze.ProdCodeRefresh && unfreeze.ProdCode != null);
         Assert.Equal(new[] { "!", "P1801" }, unfreeze.ProdCodeList.Select(p => p.ProdCode));
         unfreeze.FundAccount = "10003";
@@ -54,8 +63,11 @@ public class SettleMangerTests
         await TestHost.Until(() => !unfreeze.IsActive);
         Assert.Equal(1, unfreeze.RecordCount);
 
-        unfreeze.CurrentPage = 1;
-        unfreeze.CurrentPage = 1;
+        TestHost.WhileTheServerWaits(() =>
+        {
+            unfreeze.CurrentPage = 1;
+            unfreeze.CurrentPage = 1;
+        });
         await TestHost.Until(() => !unfreeze.IsActive);
         Assert.Equal("18 二号登记机构 P1801 成长理财一号 理财销售赎回", unfreeze.DataSource.Select(r => $"{r.ProdtaNo} {r.ProdtaName} {r.ProdCode} {r.ProdName} {r.BusinessFlagCN}").Single());
     }

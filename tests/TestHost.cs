@@ -5,6 +5,7 @@ using PELVORIO.Plugins.UfpSettleFlowDetail.HT;
 using PELVORIO.Wpf.Core.Sdk;
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -38,6 +39,20 @@ static class TestHost
         var notices = new StringWriter();
         Console.SetOut(notices);
         return notices;
+    }
+
+    /// <summary>
+    /// Runs the action while the server answers nothing, as a busy server would: every request that it
+    /// starts is answered only after it has returned.
+    /// </summary>
+    public static void WhileTheServerWaits(Action action)
+    {
+        const BindingFlags field = BindingFlags.NonPublic | BindingFlags.Instance;
+        var backend = typeof(ApiHandler).GetField("backend", field).GetValue(PelvorioContext.ApiHandler);
+        lock (backend.GetType().GetField("tables", field).GetValue(backend))
+        {
+            action();
+        }
     }
 
     public static async Task Until(Func<bool> done)
