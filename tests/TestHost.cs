@@ -55,11 +55,19 @@ static class TestHost
         }
     }
 
+    /// <summary>
+    /// Waits until done, looking first after a pause, by which the server's answers to what was just
+    /// started have all come in.
+    /// </summary>
     public static async Task Until(Func<bool> done)
     {
-        for (int i = 0; i < 500 && !done(); i++)
+        for (int i = 0; i < 500; i++)
         {
             await Task.Delay(20);
+            if (done())
+            {
+                break;
+            }
         }
         Assert.True(done());
     }
