@@ -42,8 +42,8 @@ public class DataCheckFlowTests
         var stock = (await Open()).StockCheckOperation;
         TestHost.WhileTheServerWaits(() =>
         {
-            stock.ProdtaNo = stock.ProdtaNoList.ElementAt(1);
-            stock.ProdtaNo = stock.ProdtaNoList.ElementAt(3);
+            stock.ProdtaNo = stock.ProdtaNoList.First(r => r.ProdtaNo == "05");
+            stock.ProdtaNo = stock.ProdtaNoList.First(r => r.ProdtaNo == "98");
         });
         await Idle(stock);
         Assert.Equal(new[] { "!", "P9801" }, stock.ProdCodeList.Select(p => p.ProdCode));

@@ -24,8 +24,8 @@ public class SettleMangerTests
         var change = (await Open()).OFundSettleDateChangeViewModel;
         TestHost.WhileTheServerWaits(() =>
         {
-            change.ProdtaNo = change.ProdtaNoList.ElementAt(2);
-            change.ProdtaNo = change.ProdtaNoList.ElementAt(1);
+            change.ProdtaNo = change.ProdtaNoList.First(r => r.ProdtaNo == "18");
+            change.ProdtaNo = change.ProdtaNoList.First(r => r.ProdtaNo == "05");
         });
         await TestHost.Until(() => !change.ProdCodeRefresh && change.ProdCode != null);
         Assert.Equal(new[] { "!", "P0501", "P0502" }, change.ProdCodeList.Select(p => p.ProdCode));
@@ -53,8 +53,8 @@ public class SettleMangerTests
         var unfreeze = (await Open()).FundPreUnfreezeModel;
         TestHost.WhileTheServerWaits(() =>
         {
-            unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(1);
-            unfreeze.ProdtaNo = unfreeze.ProdtaNoList.ElementAt(2);
+            unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "05");
+            unfreeze.ProdtaNo = unfreeze.ProdtaNoList.First(r => r.ProdtaNo == "18");
         });
         await TestHost.Until(() => !unfreeze.ProdCodeRefresh && unfreeze.ProdCode != null);
         Assert.Equal(new[] { "!", "P1801" }, unfreeze.ProdCodeList.Select(p => p.ProdCode));
