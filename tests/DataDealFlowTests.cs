@@ -1,6 +1,7 @@
 using PELVORIO.Plugins.SettleDomain.Model;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT;
 using PELVORIO.Plugins.UfpSettleFlowDetail.HT.Flow;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -35,7 +36,7 @@ public class DataDealFlowTests
         var rows = new[] { "True 20261209 50000 1 一号登记机构 稳健理财一号 理财销售赎回", "False 20261210 80000 1 一号登记机构 稳健理财一号 理财销售赎回" };
         flow.QueryCommand.Execute(null);
         await TestHost.Until(() => !flow.IsActive);
-        Assert.Equal(rows, flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
+        Assert.Equal(rows, Rows(flow));
 
         // The registrar changes while the query runs: the query keeps the selections it began with.
         TestHost.WhileTheServerWaits(() =>
@@ -44,17 +45,13 @@ public class DataDealFlowTests
             flow.ProdtaNo = flow.ProdExchArgInfos[1];
         });
         await TestHost.Until(() => !flow.IsActive && !flow.ProdCodeRefresh);
-        Assert.Equal(rows, flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}"));
+        Assert.Equal(rows, Rows(flow));
     }
 
     [Fact]
     public async Task AQueryRunningWhenTheStepClosesEndsInTheRowsItBeganWith()
     {
-        var flow = (OFundDataDealFlow)TestHost.Flow(Constant.FLOW_OFUND_DATA_DEAL);
-        flow.Open();
-        flow.FlowStatus = FlowStatus.Finshed;
-        flow.ProdtaNo = flow.ProdExchArgInfos[0];
-        await TestHost.Until(() => flow.ProdCode != null);
+        var flow = await FinishedWithTheFirstRegistrar();
         flow.BusinessFlag = flow.BusinessFlagList.First(f => f.Key == 44124);
 
         var rows = flow.DataSource;
@@ -70,16 +67,30 @@ public class DataDealFlowTests
     [Fact]
     public async Task AQueryWithoutAProductIsRefused()
     {
-        var flow = (OFundDataDealFlow)TestHost.Flow(Constant.FLOW_OFUND_DATA_DEAL);
-        flow.Open();
-        flow.FlowStatus = FlowStatus.Finshed;
-        flow.ProdtaNo = flow.ProdExchArgInfos[0];
-        await TestHost.Until(() => flow.ProdCode != null);
+        var flow = await FinishedWithTheFirstRegistrar();
         flow.ProdCode = null;
 
         var notices = TestHost.Notices();
         flow.QueryCommand.Execute(null);
         Assert.Contains("请选择产品代码！", notices.ToString());
         Assert.False(flow.IsActive);
+    }
+
+    /// <summary>
+    /// The step opened and finished, with the first registrar chosen and its products loaded.
+    /// </summary>
+    private static async Task<OFundDataDealFlow> FinishedWithTheFirstRegistrar()
+    {
+        var flow = (OFundDataDealFlow)TestHost.Flow(Constant.FLOW_OFUND_DATA_DEAL);
+        flow.Open();
+        flow.FlowStatus = FlowStatus.Finshed;
+        flow.ProdtaNo = flow.ProdExchArgInfos[0];
+        await TestHost.Until(() => flow.ProdCode != null);
+        return flow;
+    }
+
+    private static IEnumerable<string> Rows(OFundDataDealFlow flow)
+    {
+        return flow.DataSource.Select(r => $"{r.IsPre} {r.AffirmDate} {r.SumBalance} {r.SettNodeId} {r.ProdtaName} {r.ProdName} {r.BusinessFlagCN}");
     }
 }
